@@ -1,0 +1,91 @@
+using Caliburn.Micro;
+using CastNet2App.MVVM;
+using CastNet2App.WebApi;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Input;
+using CastNet2App.Views.Manufacturer;
+using CastNet2App.Views;
+using Caliburn.Micro.Xamarin.Forms;
+using Xamarin.Forms;
+using System.Collections.ObjectModel;
+using Acr.UserDialogs;
+
+namespace CastNet2App.ViewModels.Manufacturer
+{
+    public class RootDeviceViewModel : TabScreen
+    {
+        INavigationService NS;
+        SimpleContainer CN;
+
+        public string LastSelectedWorkShop { get; set; }
+        public string SelectedWorkShop { get; set; }
+        public List<KeyValuePair<string, string>> DictWorkShop { get; set; }
+        public ObservableCollection<RootDeviceViewItemModel> ListDevices { get; set; }
+        public ICommand RefreshScrollViewCommand { get; private set; }
+
+        public RootDeviceViewModel(INavigationService ns, SimpleContainer continer)
+        {
+            NS = ns;
+            CN = continer;
+            RefreshScrollViewCommand = new Command((o) => OnRefreshScrollView());
+        }
+
+        void OnRefreshScrollView()
+        {
+            LastSelectedWorkShop = null;
+            OnRefreshDevices();
+        }
+
+        protected override void OnInitialize()
+        {
+            InitDevices(string.Empty);
+            base.OnInitialize();
+        }
+        
+        public async void InitDevices(string workshop)
+        {
+            try
+            {
+                IsBusy = true;
+                LastSelectedWorkShop = workshop;
+                SelectedWorkShop = workshop;
+                NotifyOfPropertyChange(() => SelectedWorkShop);
+                var data = await ApiClient.Default.Device_GetDevicesViewModelAsync(SelectedWorkShop);
+
+
+                DictWorkShop = data.ListWorkShop.Select((o) => new KeyValuePair<string, string>(o, o)).ToList();
+                DictWorkShop.Insert(0, new KeyValuePair<string, string>(string.Empty, "全部"));
+                ListDevices = data.ListDevices;
+                NotifyOfPropertyChange(() => DictWorkShop);
+                NotifyOfPropertyChange(() => ListDevices);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        public async void OnRefreshDevices()
+        {
+            if (LastSelectedWorkShop != SelectedWorkShop && SelectedWorkShop != null)
+            {
+                try
+                {
+                    IsBusy = true;
+                    LastSelectedWorkShop = SelectedWorkShop;
+                    var data = await ApiClient.Default.Device_GetDevicesViewModelAsync(SelectedWorkShop);
+                    ListDevices = data.ListDevices;
+                    NotifyOfPropertyChange(() => ListDevices);
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
+            }
+        }
+
+    }
+
+}
