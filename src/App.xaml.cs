@@ -61,8 +61,8 @@ namespace CastNet2App
             Container.Singleton<ChangePasswordViewModel>();
             ///管理
             Container.Singleton<MainPageViewModel>();
-            Container.Singleton<ShippedViewModel>();
-            Container.PerRequest<CreateNewCompanyViewModel>();
+            Container.Singleton<ViewModels.Admin.ShippedViewModel>();
+            Container.PerRequest<ViewModels.Admin.CreateNewCompanyViewModel>();
             Container.PerRequest<RebootViewModel>();
             Container.PerRequest<ViewModels.Admin.ActiveViewModel>();
 

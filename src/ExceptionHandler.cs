@@ -5,9 +5,9 @@ using Xamarin.Forms;
 
 namespace CastNet2App
 {
-    public class ExceptionHandler
+    public static class ExceptionHandler
     {
-        public static void DoWithException(Exception ex)
+        public static void DoWithException(this Exception ex)
         {
             // Only the innermost exception is inspected, so wrappers never decide which message is
             // shown.

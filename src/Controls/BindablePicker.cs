@@ -29,7 +29,7 @@ namespace CastNet2App.Controls
             set { base.SetValue(ItemsSourceProperty, value); }
         }
 
-        public static BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(BindablePicker), null, mode: BindingMode.TwoWay);
+        public static BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(BindablePicker), null, defaultBindingMode: BindingMode.TwoWay);
 
         /// <summary>
         /// Setting SelectedItem also derives SelectedValue: the item itself when ValueMember is

@@ -1,6 +1,8 @@
 using Caliburn.Micro.Xamarin.Forms;
 using CastNet2App.WebApi;
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace CastNet2App.ViewModels
 {
@@ -21,12 +23,17 @@ namespace CastNet2App.ViewModels
             CN = continer;
         }
 
-        protected override void OnInitialize()
+        protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             UserName = App.GetProperty<string>("username");
             NotifyOfPropertyChange(() => UserName);
 
-            base.OnInitialize();
+            return base.OnInitializeAsync(cancellationToken);
+        }
+
+        public void Cancel()
+        {
+            NS.GoBackAsync();
         }
 
         public async void OnChangePassword()

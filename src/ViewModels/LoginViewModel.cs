@@ -1,16 +1,14 @@
 using Caliburn.Micro;
-using CastNet2App.Models;
-using CastNet2App.Services;
 using CastNet2App.Views;
 using System;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using Caliburn.Micro.Xamarin.Forms;
 using CastNet2App.MVVM;
-using CastNet2App.Contracts;
 using Acr.UserDialogs;
 using CastNet2App.WebApi;
 using System.Net.Http;
+using System.Threading;
 
 namespace CastNet2App.ViewModels
 {
@@ -69,7 +67,7 @@ namespace CastNet2App.ViewModels
             CN = continer;
         }
 
-        protected override async void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             bool isVerOk = true;
             try
@@ -104,7 +102,7 @@ namespace CastNet2App.ViewModels
                 Pwd = string.Empty;
             }
 
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
         }
 
         async Task<bool> CheckNewVersionAsync()

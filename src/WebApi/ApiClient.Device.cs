@@ -2,7 +2,6 @@ using CastNet2App.MVVM;
 using CastNet2App.ViewModels;
 using CastNet2App.ViewModels.Manufacturer;
 using CastNet2App.WebApi;
-using CastNet2App.WebApi.Document;
 using Caliburn.Micro.Xamarin.Forms;
 using System.Windows.Input;
 using Xamarin.Forms;

@@ -1,6 +1,8 @@
 using System;
 using Xamarin.Forms;
 using CastNet2App.WebApi;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace CastNet2App.ViewModels.Admin
 {
@@ -13,7 +15,7 @@ namespace CastNet2App.ViewModels.Admin
         public CompanyInfo SelectedCompany { get; set; }
 
 
-        protected override void OnInitialize()
+        protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             // Blocks until the lists of IEMIs and companies arrive. Refresh then rebinds every
             // property at once.
@@ -21,7 +23,7 @@ namespace CastNet2App.ViewModels.Admin
             this.IEMIs = r.IEMIs;
             this.Companies = r.Companies;
             this.Refresh();
-            base.OnInitialize();
+            return base.OnInitializeAsync(cancellationToken);
         }
 
         public void OnActive()

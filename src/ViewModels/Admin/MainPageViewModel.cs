@@ -65,13 +65,13 @@ namespace CastNet2App.ViewModels.Admin
                 var strContent = String.Format("http://devinfo.example:81/update/devinfo.aspx?imei={0}&code={1}&",
                                                 device.IMEI, device.ActivationCode);
                 BitMatrix bitMatrix = qrCodeWriter.encode(strContent, ZXing.BarcodeFormat.QR_CODE, 200, 200);
-                BarcodeWriter bw = new BarcodeWriter();
+                BarcodeWriterPixelData bw = new BarcodeWriterPixelData();
                 bw.Format = ZXing.BarcodeFormat.QR_CODE;
 
                 var app = (CastNet2App.App)Xamarin.Forms.Application.Current;
                 if (app.g_OsApi != null)
                 {
-                    var bytes2 = bw.Write(bitMatrix);
+                    var bytes2 = bw.Write(bitMatrix).Pixels;
                     // Swaps bytes 0 and 3 of each 4-byte pixel, reordering the channels into the
                     // layout SaveBitmapData receives.
                     for (int i = 0; i < bytes2.Length; i += 4)

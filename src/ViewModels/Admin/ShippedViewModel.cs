@@ -4,12 +4,12 @@ using CastNet2App.MVVM;
 using CastNet2App.OS;
 using CastNet2App.Views;
 using CastNet2App.Views.Admin;
-using CastNet2App.Views.Common.Home;
-using CastNet2App.Views.Common.Login;
 using CastNet2App.WebApi;
 using System;
 using System.Linq;
 using Xamarin.Forms;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace CastNet2App.ViewModels.Admin
 {
@@ -71,7 +71,7 @@ namespace CastNet2App.ViewModels.Admin
         /// The scan reader comes from the platform; without one the page throws instead of opening
         /// a flow that can never advance.
         /// </summary>
-        protected override void OnInitialize()
+        protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             _scanBarReader = DependencyService.Get<IScanBarReader>();
             if (_scanBarReader == null)
@@ -80,7 +80,7 @@ namespace CastNet2App.ViewModels.Admin
             }
             _scanBarReader.ScanBarCompleted += _scanBarReader_ScanBarCompleted;
             _scanBarReader.StartScanBar();
-            base.OnInitialize();
+            return base.OnInitializeAsync(cancellationToken);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace CastNet2App.ViewModels.Admin
         /// Every activation resets all state to step 1 with no company, so a returning visit never
         /// reuses a previous device.
         /// </summary>
-        protected override void OnActivate()
+        protected override Task OnActivateAsync(CancellationToken cancellationToken)
         {
             try
             {
@@ -123,7 +123,7 @@ namespace CastNet2App.ViewModels.Admin
                 ExceptionHandler.DoWithException(ex);
                 this.NS.GoBackAsync();
             }
-            base.OnActivate();
+            return base.OnActivateAsync(cancellationToken);
         }
 
         public void OnCancel()

@@ -11,6 +11,8 @@ using Caliburn.Micro.Xamarin.Forms;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using Acr.UserDialogs;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace CastNet2App.ViewModels.Manufacturer
 {
@@ -38,10 +40,10 @@ namespace CastNet2App.ViewModels.Manufacturer
             OnRefreshDevices();
         }
 
-        protected override void OnInitialize()
+        protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             InitDevices(string.Empty);
-            base.OnInitialize();
+            return base.OnInitializeAsync(cancellationToken);
         }
         
         public async void InitDevices(string workshop)

@@ -6,9 +6,10 @@ using Caliburn.Micro.Xamarin.Forms;
 using System.Windows.Input;
 using Xamarin.Forms;
 using System.Linq.Expressions;
-using CastNet2App.Contracts;
 using CastNet2App.Views;
 using Acr.UserDialogs;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace CastNet2App.ViewModels.Manufacturer
 {
@@ -33,7 +34,7 @@ namespace CastNet2App.ViewModels.Manufacturer
         public string CompanyExpireDateText { get { return string.Format("剩余{0:F0}天", (_userInfo.CompanyExpireDate - DateTime.Now).TotalDays); } }
         public string DevicesCountText { get { return string.Format("账号正常   接入 {0}/{1}", _userInfo.CurDevicesCount, _userInfo.MaxDevicesCount == -1 ? "无限制" : _userInfo.MaxDevicesCount.ToString()); } }
 
-        protected override void OnInitialize()
+        protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             try
             {
@@ -45,7 +46,7 @@ namespace CastNet2App.ViewModels.Manufacturer
                 ExceptionHandler.DoWithException(ex);
                 NS.GoBackAsync(true);
             }
-            base.OnInitialize();
+            return base.OnInitializeAsync(cancellationToken);
         }
 
         public void OnChangePassword()

@@ -7,6 +7,8 @@ using Caliburn.Micro;
 using Caliburn.Micro.Xamarin.Forms;
 using CastNet2App.WebApi;
 using System.Linq.Expressions;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace CastNet2App.ViewModels.Manufacturer
 {
@@ -179,7 +181,7 @@ namespace CastNet2App.ViewModels.Manufacturer
         /// One request fills the die and machine choices and the first series. LastFilterModel is
         /// stored before the request, so a refresh with unchanged filters makes no second call.
         /// </summary>
-        protected override async void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             try
             {
@@ -223,7 +225,7 @@ namespace CastNet2App.ViewModels.Manufacturer
                 // Busy is cleared in finally, so a failed load does not leave the page spinning.
                 IsBusy = false;
             }
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
         }
         /// <summary>
         /// Refetches only when the filter differs from the last one sent. This depends on

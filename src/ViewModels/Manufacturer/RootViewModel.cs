@@ -28,7 +28,7 @@ namespace CastNet2App.ViewModels.Manufacturer
             this.Items.Add(new RootDeviceViewModel(this.NS, this.CN) { DisplayName = "设备", DisplayIcon = (FileImageSource)ImageSource.FromFile("tabicon_device.png") });
             this.Items.Add(new RootTaskViewModel(this.NS,this.CN) { DisplayName = "任务", DisplayIcon = (FileImageSource)ImageSource.FromFile("tabicon_task.png") });
             this.Items.Add(new RootMeViewModel(this.NS,this.CN) { DisplayName = "我的", DisplayIcon = (FileImageSource)ImageSource.FromFile("tabicon_me.png") });
-            this.ActivateItem(Items[0]);
+            this.ActivateItemAsync(Items[0]);
         }
         /// <summary>
         /// The page title follows the active tab. Production shows the app name, the "我的" tab shows

@@ -4,6 +4,8 @@ using Caliburn.Micro;
 using Caliburn.Micro.Xamarin.Forms;
 using CastNet2App.WebApi;
 using System.Linq.Expressions;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace CastNet2App.ViewModels.Manufacturer.Device
 {
@@ -60,10 +62,10 @@ namespace CastNet2App.ViewModels.Manufacturer.Device
             NS = ns;
             CN = continer;
         }
-        protected override void OnInitialize()
+        protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             this.InitData();
-            base.OnInitialize();
+            return base.OnInitializeAsync(cancellationToken);
         }
         /// <summary>
         /// Any lookup failure is reported and the page is closed, so the form is never left without
