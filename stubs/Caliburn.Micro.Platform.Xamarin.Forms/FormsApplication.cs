@@ -178,8 +178,9 @@ namespace Caliburn.Micro.Xamarin.Forms
         static void OnAttach(BindableObject element, object oldValue, object newValue)
         {
             var method = (string)newValue;
-            EventHandler invoke = (s, e) =>
-                element.BindingContext?.GetType().GetRuntimeMethod(method, new Type[0])?.Invoke(element.BindingContext, null);
+            // The call runs after the event, once two-way bindings have passed the control's value on.
+            EventHandler invoke = (s, e) => Device.BeginInvokeOnMainThread(() =>
+                element.BindingContext?.GetType().GetRuntimeMethod(method, new Type[0])?.Invoke(element.BindingContext, null));
             if (element is Button button)
                 button.Clicked += invoke;
             else if (element is Cell cell)
