@@ -77,8 +77,14 @@ namespace Platform
 
         public override void Post(SendOrPostCallback d, object state)
         {
-            if (!_queue.IsAddingCompleted)
+            try
+            {
                 _queue.Add(() => d(state));
+            }
+            catch (InvalidOperationException)
+            {
+                // The phone has ended.
+            }
         }
 
         public override void Send(SendOrPostCallback d, object state)
@@ -115,6 +121,7 @@ namespace Platform
         public void End()
         {
             Ended = true;
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             _queue.CompleteAdding();
         }
 

@@ -3,6 +3,8 @@
 // Listens on 127.0.0.1:5081 unless --urls says otherwise.
 using System.Text.Json;
 
+namespace Server;
+
 public class Program
 {
     public static void Main(string[] args) => Build(args).Run();

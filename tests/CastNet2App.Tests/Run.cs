@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CastNet2App.Tests
+{
+    /// <summary>
+    /// The server stand-in on a loopback port, and the app on the phone stand-in joined as example/ joins it.
+    /// </summary>
+    public sealed class Run : IDisposable
+    {
+        public readonly WebApplication Server;
+        public readonly global::Server.Store Store;
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "castnet-" + Guid.NewGuid().ToString("N"));
+        StringWriter _text;
+        TextWriter _output;
+        public Platform.Phone Phone;
+
+        public Run(string minimumVersion = null)
+        {
+            Server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            Server.StartAsync().Wait();
+            Store = Server.Services.GetRequiredService<global::Server.Store>();
+            Store.MinimumVersion = minimumVersion ?? Store.MinimumVersion;
+            HttpClient.DefaultProxy = new WebProxy(Server.Urls.First());
+            Start();
+        }
+
+        public string QrFolder => Path.Combine(Folder, "qr");
+
+        public void Start()
+        {
+            _text = new StringWriter();
+            _output = TextWriter.Synchronized(_text);
+            Phone = Program.Start(Path.Combine(Folder, "data"), QrFolder, _output);
+        }
+
+        public void Restart()
+        {
+            Phone.End();
+            Start();
+        }
+
+        public string Output
+        {
+            get { lock (_output) return _text.ToString(); }
+        }
+
+        public void Do(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Phone.Do(command);
+                Thread.Sleep(150);
+            }
+        }
+
+        /// <summary>Waits until the screen shows the text (or, with inOutput, anything printed has).</summary>
+        public void Wait(string text, bool inOutput = false)
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                if ((inOutput ? Output : Phone.Screen).Contains(text))
+                    return;
+                Thread.Sleep(50);
+            }
+            Assert.Fail("waited for \"" + text + "\", screen:\n" + Phone.Screen + "\noutput:\n" + Output);
+        }
+
+        public void Login(string user, string password, string expected)
+        {
+            Wait("button 登录");
+            Do("type 1 " + user, "type 2 " + password, "tap 3");
+            Wait(expected);
+        }
+
+        public void Dispose()
+        {
+            Phone.End();
+            Server.StopAsync().Wait();
+            Directory.Delete(Folder, true);
+        }
+    }
+}
