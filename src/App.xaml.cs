@@ -16,6 +16,8 @@ using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using CastNet2App.ViewModels.Manufacturer.Device;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 namespace CastNet2App
 {
     public partial class App : FormsApplication

@@ -249,7 +249,7 @@ namespace Platform
                         line = Number(entry, "entry " + entry.Placeholder + ": " + (entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text));
                         break;
                     case EntryCell entryCell:
-                        line = Number(entryCell, "entry " + entryCell.Label + ": " + (entryCell.Text == null ? "" : entryCell.Placeholder.Contains("密码") ? new string('*', entryCell.Text.Length) : entryCell.Text));
+                        line = Number(entryCell, "entry " + entryCell.Label + ": " + entryCell.Text);
                         break;
                     case Picker picker:
                         line = Number(picker, string.Format("picker {0}: {1}   ({2})", picker.Title,

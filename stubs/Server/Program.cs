@@ -52,7 +52,7 @@ public class Program
         IResult Refuse(string message) => Results.Json(new { Message = message }, statusCode: 400);
 
         api.MapGet("/GetNewVersion", (string os, string ver) =>
-            Version.Parse(ver) < Version.Parse(store.MinimumVersion) ? store.UpdateUrl : "");
+            Results.Json(Version.Parse(ver) < Version.Parse(store.MinimumVersion) ? store.UpdateUrl : ""));
 
         api.MapGet("/Account/GetUserLoginInfo", (HttpContext context, string os, string ver) =>
         {
