@@ -24,12 +24,12 @@ namespace CastNet2App.Tests
         TextWriter _output;
         public Platform.Phone Phone;
 
-        public Run(string minimumVersion = null)
+        public Run(Action<WebApplication> arrange = null)
         {
             Server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            arrange?.Invoke(Server);
             Server.StartAsync().Wait();
             Store = Server.Services.GetRequiredService<global::Server.Store>();
-            Store.MinimumVersion = minimumVersion ?? Store.MinimumVersion;
             HttpClient.DefaultProxy = new WebProxy(Server.Urls.First());
             Start();
         }
@@ -75,11 +75,11 @@ namespace CastNet2App.Tests
             Assert.Fail("waited for \"" + text + "\", screen:\n" + Phone.Screen + "\noutput:\n" + Output);
         }
 
-        public void Login(string user, string password, string expected)
+        public void Login(string user, string password, string expected, bool inOutput = false)
         {
             Wait("button 登录");
             Do("type 1 " + user, "type 2 " + password, "tap 3");
-            Wait(expected);
+            Wait(expected, inOutput);
         }
 
         public void Dispose()
