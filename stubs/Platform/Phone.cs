@@ -104,6 +104,8 @@ namespace Platform
             SetSynchronizationContext(this);
             foreach (var action in _queue.GetConsumingEnumerable())
             {
+                if (Ended)
+                    break;
                 try
                 {
                     action();
