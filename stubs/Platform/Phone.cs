@@ -144,6 +144,8 @@ namespace Platform
 
         void Execute(string command)
         {
+            // Numbers refer to the page as it is now, even before its change was printed.
+            Render();
             var parts = command.Split(new[] { ' ' }, 3);
             int.TryParse(parts.Length > 1 ? parts[1] : null, out var n);
             var target = n > 0 && n <= _targets.Count ? _targets[n - 1] : null;

@@ -88,7 +88,9 @@ namespace CastNet2App.Tests
             run.Do("tap 6", "scan http://devinfo.example:81/update/devinfo.aspx?imei=867223027124890&code=WRONG&");
             run.Wait("设备不存在或激活码不正确", true);
             run.Wait("[6] tile 添加设备");
-            run.Do("pick 1 1", "tap 5", "scan http://devinfo.example:81/update/devinfo.aspx?imei=867223027124890&code=K7Q2M9&");
+            run.Do("pick 1 1");
+            run.Wait("[5] tile 添加设备");
+            run.Do("tap 5", "scan http://devinfo.example:81/update/devinfo.aspx?imei=867223027124890&code=K7Q2M9&");
             run.Wait("867223027124890\n华南设备\n[1] entry 车间: 一车间\n[2] entry 设备名称: \n[3] button 添加 (disabled)");
             run.Do("type 1 三车间", "type 2 压铸机6号");
             run.Wait("[3] button 添加\n");
