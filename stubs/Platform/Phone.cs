@@ -122,6 +122,8 @@ namespace Platform
 
         public void End()
         {
+            if (Ended)
+                return;
             Ended = true;
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             _queue.CompleteAdding();
