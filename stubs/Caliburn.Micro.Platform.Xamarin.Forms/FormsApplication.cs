@@ -53,15 +53,9 @@ namespace Caliburn.Micro.Xamarin.Forms
         {
             var page = (Page)Activator.CreateInstance(viewType);
             var viewModel = ViewModelBinder.LocateViewModel(viewType);
-            if (viewModel != null && parameter != null)
-            {
-                var values = parameter as IDictionary<string, object> ?? new Dictionary<string, object>();
-                if (!(parameter is IDictionary<string, object>))
-                    foreach (var property in parameter.GetType().GetRuntimeProperties())
-                        values[property.Name] = property.GetValue(parameter);
+            if (viewModel != null && parameter is IDictionary<string, object> values)
                 foreach (var pair in values)
                     viewModel.GetType().GetRuntimeProperty(pair.Key)?.SetValue(viewModel, pair.Value);
-            }
             ViewModelBinder.BindPage(page, viewModel);
             return navigationPage.PushAsync(page, animated);
         }
