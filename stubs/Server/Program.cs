@@ -99,7 +99,7 @@ public class Program
                 };
             }
         });
-        api.MapPut("/Debug/PutUnHandleException", (Report report) =>
+        root.MapPut("/api/Debug/PutUnHandleException", (Report report) =>
         {
             lock (store)
                 store.Reports.Add(report);

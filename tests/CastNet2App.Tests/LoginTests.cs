@@ -80,7 +80,7 @@ namespace CastNet2App.Tests
         public void ErrorOfNoKnownKindIsReportedToTheServer()
         {
             using var run = new Run(server => server.Use((context, next) =>
-                context.Request.Path.Value.EndsWith("GetUserLoginInfo") ? context.Response.WriteAsync("<html>") : next()));
+                context.Request.Path.Value.EndsWith("/Token") ? context.Response.WriteAsync("<html>") : next()));
             run.Login("admin", "admin888", "【错误】发生未知错误", true);
             Assert.Contains("Unexpected character", Assert.Single(run.Store.Reports).Msg);
         }
