@@ -66,9 +66,15 @@ namespace CastNet2App
 
             var task = ApiClient.Default.Debug_PutUnHandleExceptionAsync(msg);
 
-            // Blocks the caller until the report finishes, and a failure while sending is thrown
-            // back out of this call.
-            task.Wait();
+            // Blocks the caller until the report finishes; a report that cannot be sent is dropped,
+            // so the caller still shows its message.
+            try
+            {
+                task.Wait();
+            }
+            catch (AggregateException)
+            {
+            }
         }
     }
 }

@@ -177,8 +177,18 @@ namespace CastNet2App.ViewModels
                 }
                 if(ex.Message.Contains("A connection with the server could not be established"))
                 {
-                    string address = await new HttpClient().GetStringAsync("http://server.example/webapiip.php");
-                    ApiClient.Default = new ApiClient(address, 81, WebServer.ServiceVer.TagName);
+                    try
+                    {
+                        using (var client = new HttpClient())
+                        {
+                            string address = await client.GetStringAsync("https://server.example/webapiip.php");
+                            ApiClient.Default = new ApiClient(address, 81, WebServer.ServiceVer.TagName);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        // Without the lookup the server address stays as it was.
+                    }
                     await Application.Current.MainPage.DisplayAlert("错误", "连接服务器出现错误，请重新连接", "确定");
                     return;
                 }

@@ -27,7 +27,10 @@ namespace CastNet2App.Views
             zxing.OnScanResult += (result) =>
             {
                 Device.BeginInvokeOnMainThread(async () => {
-                    // Analysis is switched off first so a second scan does not pop the page twice.
+                    // Analysis is switched off first; a second scan queued before that finds it off
+                    // and does not pop the page twice.
+                    if (!zxing.IsAnalyzing)
+                        return;
                     zxing.IsAnalyzing = false;
                     await Navigation.PopAsync();
                 });

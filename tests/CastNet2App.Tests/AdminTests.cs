@@ -74,7 +74,11 @@ namespace CastNet2App.Tests
         public void ActivatedDeviceJoinsTheChosenCompany()
         {
             using var run = Admin();
+            run.Failing = "GetActiveViewModel";
             run.Do("tap 3");
+            run.Wait("【错误】服务器出错", true);
+            run.Failing = null;
+            run.Do("back", "tap 3");
             run.Wait("[5] button 激活");
             run.Do("tap 5");
             run.Wait("请选择要激活的设备", true);
@@ -89,6 +93,10 @@ namespace CastNet2App.Tests
         public void QRImagesDecodeToEachDevicesInfoUrl()
         {
             using var run = Admin();
+            run.Failing = "GetDeviceQRViewModel";
+            run.Do("tap 4");
+            run.Wait("【错误】服务器出错", true);
+            run.Failing = null;
             run.Do("tap 4");
             run.Wait("输出二维码图片成功", true);
             foreach (var device in run.Store.Devices)
@@ -105,10 +113,10 @@ namespace CastNet2App.Tests
         {
             using var run = Admin();
             run.Do("tap 5");
-            run.Wait("[1] button 重启");
-            run.Do("tap 1");
+            run.Wait("[2] button 重启");
+            run.Do("type 1 867223027124891", "tap 2");
             run.Wait("==== 管理 ====");
-            Assert.Equal(new[] { "867223027124890" }, run.Store.Reboots);
+            Assert.Equal(new[] { "867223027124891" }, run.Store.Reboots);
         }
     }
 }

@@ -83,6 +83,10 @@ namespace CastNet2App.Tests
                 context.Request.Path.Value.EndsWith("/Token") ? context.Response.WriteAsync("<html>") : next()));
             run.Login("admin", "admin888", "【错误】发生未知错误", true);
             Assert.Contains("Unexpected character", Assert.Single(run.Store.Reports).Msg);
+            run.Failing = "PutUnHandleException";
+            run.Do("tap 3");
+            run.Wait("[3] button 登录\n");
+            Assert.Equal(3, run.Output.Split("【错误】发生未知错误").Length);
         }
     }
 }

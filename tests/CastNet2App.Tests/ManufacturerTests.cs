@@ -1,5 +1,6 @@
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Xunit;
 
 namespace CastNet2App.Tests
@@ -38,11 +39,24 @@ namespace CastNet2App.Tests
         [Fact]
         public void StatisticsShowTotalsForTheRangeAndTheChosenBar()
         {
+            using (var failing = new Run())
+            {
+                failing.Failing = "Post_GetStatisticsViewModel";
+                failing.Login("dongfang", "df2017", "【错误】服务器出错", true);
+                failing.Failing = null;
+                failing.Do("tap 2");
+                failing.Wait("月模次\n2.57 万\n");
+            }
             int requests = 0;
+            string reply = null;
             using var run = Manufacturer(server => server.Use((context, next) =>
             {
                 if (context.Request.Path.Value.EndsWith("Post_GetStatisticsDataViewModel"))
+                {
                     requests++;
+                    if (reply != null)
+                        return context.Response.WriteAsync(reply);
+                }
                 return next();
             }));
             run.Wait("周模次\n1.77 万\n日模次\n1200\n日均模次\n2528.57");
@@ -60,14 +74,30 @@ namespace CastNet2App.Tests
             run.Do("pick 4 1", "pick 5 0");
             run.Wait("年模次\n1.80 万\n");
             Assert.Equal(before, requests);
+            reply = "[{\"Points\":[]}]";
+            run.Do("tap 2");
+            run.Wait("月模次\n0\n日模次\n0\n日均模次\n0.00\n");
+            reply = "[]";
+            run.Do("tap 3");
+            run.Wait("年模次\n0\n月模次\n0\n月均模次\n0.00\n");
         }
 
         [Fact]
         public void DevicesAreListedByWorkshop()
         {
+            using (var failing = Manufacturer())
+            {
+                failing.Failing = "GetDevicesViewModel";
+                failing.Do("tab 1");
+                failing.Wait("【错误】服务器出错", true);
+            }
             using var run = Manufacturer();
             run.Do("tab 1");
             run.Wait("[3] tile 压铸机1号\n[4] tile 压铸机2号\n[5] tile 压铸机3号\n[6] tile 添加设备");
+            run.Failing = "GetDevicesViewModel";
+            run.Do("pick 1 1");
+            run.Wait("【错误】服务器出错", true);
+            run.Failing = null;
             run.Do("pick 1 2");
             run.Wait("[3] tile 压铸机2号\n[4] tile 添加设备");
             run.Store.Device("867223027124894").WorkShop = "二车间";

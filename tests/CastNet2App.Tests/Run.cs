@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -23,11 +24,15 @@ namespace CastNet2App.Tests
         StringWriter _text;
         TextWriter _output;
         public Platform.Phone Phone;
+        /// <summary>While set, the server answers calls whose route ends with it with an error.</summary>
+        public string Failing;
 
         public Run(Action<WebApplication> arrange = null)
         {
             Server = global::Server.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
             arrange?.Invoke(Server);
+            Server.Use((context, next) => Failing != null && context.Request.Path.Value.EndsWith(Failing)
+                ? Results.Json(new { Message = "服务器出错" }, statusCode: 500).ExecuteAsync(context) : next());
             Server.StartAsync().Wait();
             Store = Server.Services.GetRequiredService<global::Server.Store>();
             HttpClient.DefaultProxy = new WebProxy(Server.Urls.First());

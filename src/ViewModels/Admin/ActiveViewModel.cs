@@ -19,10 +19,17 @@ namespace CastNet2App.ViewModels.Admin
         {
             // Blocks until the lists of IEMIs and companies arrive. Refresh then rebinds every
             // property at once.
-            var r = ApiClient.Default.Active_GetActiveViewModelAsync().Result;
-            this.IEMIs = r.IEMIs;
-            this.Companies = r.Companies;
-            this.Refresh();
+            try
+            {
+                var r = ApiClient.Default.Active_GetActiveViewModelAsync().Result;
+                this.IEMIs = r.IEMIs;
+                this.Companies = r.Companies;
+                this.Refresh();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.DoWithException(ex);
+            }
             return base.OnInitializeAsync(cancellationToken);
         }
 

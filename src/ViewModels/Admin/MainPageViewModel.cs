@@ -56,7 +56,16 @@ namespace CastNet2App.ViewModels.Admin
         /// </summary>
         public async void OnQR()
         {
-            var viewModel = await WebApi.ApiClient.Default.SuperAdministrators_GetDeviceQRViewModelAsync();
+            WebApi.DeviceQRViewModel viewModel;
+            try
+            {
+                viewModel = await WebApi.ApiClient.Default.SuperAdministrators_GetDeviceQRViewModelAsync();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.DoWithException(ex);
+                return;
+            }
 
             foreach (var device in viewModel.ListDevices)
             {
@@ -93,8 +102,15 @@ namespace CastNet2App.ViewModels.Admin
 
         public async void LoginOut()
         {
-            await WebApi.ApiClient.Default.Account_LogoutAsync();
-            await App.NavigateToRootViewAsync<Views.LoginView>();
+            try
+            {
+                await WebApi.ApiClient.Default.Account_LogoutAsync();
+                await App.NavigateToRootViewAsync<Views.LoginView>();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.DoWithException(ex);
+            }
         }
     }
 }

@@ -10,12 +10,15 @@ namespace CastNet2App.ViewModels.Admin
     /// </summary>
     public class RebootViewModel : WebApi.ShippedViewModel
     {
+        public string IMEI { get; set; }
+
         public void OnReboot()
         {
             try
             {
-                // The page closes without waiting for the reboot request to finish.
-                WebApi.ApiClient.Default.SuperAdministrators_RebootDeviceAsync("867223027124890");
+                // Waiting on the task wraps server errors in an AggregateException, which the
+                // first catch unpacks; the page closes only once the reboot is recorded.
+                WebApi.ApiClient.Default.SuperAdministrators_RebootDeviceAsync(IMEI).Wait();
                 Xamarin.Forms.Application.Current.MainPage.Navigation.PopAsync();
             }
             catch (AggregateException e)

@@ -63,6 +63,10 @@ namespace CastNet2App.ViewModels.Manufacturer
                 NotifyOfPropertyChange(() => DictWorkShop);
                 NotifyOfPropertyChange(() => ListDevices);
             }
+            catch (Exception ex)
+            {
+                ExceptionHandler.DoWithException(ex);
+            }
             finally
             {
                 IsBusy = false;
@@ -80,6 +84,10 @@ namespace CastNet2App.ViewModels.Manufacturer
                     var data = await ApiClient.Default.Device_GetDevicesViewModelAsync(SelectedWorkShop);
                     ListDevices = data.ListDevices;
                     NotifyOfPropertyChange(() => ListDevices);
+                }
+                catch (Exception ex)
+                {
+                    ExceptionHandler.DoWithException(ex);
                 }
                 finally
                 {

@@ -56,8 +56,15 @@ namespace CastNet2App.ViewModels.Manufacturer
 
         public async void OnLoginOut()
         {
-            await ApiClient.Default.Account_LogoutAsync();
-            await App.NavigateToRootViewAsync<LoginView>();
+            try
+            {
+                await ApiClient.Default.Account_LogoutAsync();
+                await App.NavigateToRootViewAsync<LoginView>();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.DoWithException(ex);
+            }
         }
     }
 }

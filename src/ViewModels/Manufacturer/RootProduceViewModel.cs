@@ -220,6 +220,10 @@ namespace CastNet2App.ViewModels.Manufacturer
 
                 this.OnCalcTotalValue();
             }
+            catch (Exception ex)
+            {
+                ExceptionHandler.DoWithException(ex);
+            }
             finally
             {
                 // Busy is cleared in finally, so a failed load does not leave the page spinning.
@@ -257,6 +261,10 @@ namespace CastNet2App.ViewModels.Manufacturer
                     this.OnCalcTotalValue();
                 }
             }
+            catch (Exception ex)
+            {
+                ExceptionHandler.DoWithException(ex);
+            }
             finally
             {
                 IsBusy = false;
@@ -290,14 +298,18 @@ namespace CastNet2App.ViewModels.Manufacturer
         public void OnCalcTotalValue()
         {
             double valueTotal = 0;
-            if (ListSeries.Count > 0 && ListSeries[0].Points.Count > this.SelectedBarIndex)
+            double valueTotalBar = 0;
+            double valueTotalAvg = 0;
+            if (ListSeries.Count > 0 && this.SelectedBarIndex >= 0 && ListSeries[0].Points.Count > this.SelectedBarIndex)
             {
                 foreach (var item in ListSeries[0].Points)
                     valueTotal += item.Value;
+                valueTotalBar = this.ListSeries[0].Points[this.SelectedBarIndex].Value;
+                valueTotalAvg = valueTotal / this.ListSeries[0].Points.Count;
             }
             ValueTotal = this.FormatNumber("{0:f2} 万", "{0:f0}", valueTotal);
-            ValueTotalBar = this.FormatNumber("{0:f2} 万", "{0:f0}", this.ListSeries[0].Points[this.SelectedBarIndex].Value);
-            ValueTotalAvg = this.FormatNumber("{0:f2} 万", "{0:f2}", valueTotal / this.ListSeries[0].Points.Count);
+            ValueTotalBar = this.FormatNumber("{0:f2} 万", "{0:f0}", valueTotalBar);
+            ValueTotalAvg = this.FormatNumber("{0:f2} 万", "{0:f2}", valueTotalAvg);
         }
 
         /// <summary>
