@@ -141,6 +141,10 @@ namespace CastNet2App.Tests
             run.Wait("[1] entry 原始密码");
             run.Do("tap 5");
             run.Wait("[6] cell 退出");
+            run.Failing = "Logout";
+            run.Do("tap 6");
+            run.Wait("【错误】服务器出错", true);
+            run.Failing = null;
             run.Do("tap 6");
             run.Wait("button 登录");
             Assert.Empty(run.Store.Tokens);
