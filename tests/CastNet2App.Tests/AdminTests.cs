@@ -74,10 +74,7 @@ namespace CastNet2App.Tests
         public void ActivatedDeviceJoinsTheChosenCompany()
         {
             using var run = Admin();
-            run.Failing = "GetActiveViewModel";
-            run.Do("tap 3");
-            run.Wait("【错误】服务器出错", true);
-            run.Failing = null;
+            run.DoFailing("GetActiveViewModel", "tap 3");
             run.Do("back", "tap 3");
             run.Wait("[5] button 激活");
             run.Do("tap 5");
@@ -93,10 +90,7 @@ namespace CastNet2App.Tests
         public void QRImagesDecodeToEachDevicesInfoUrl()
         {
             using var run = Admin();
-            run.Failing = "GetDeviceQRViewModel";
-            run.Do("tap 4");
-            run.Wait("【错误】服务器出错", true);
-            run.Failing = null;
+            run.DoFailing("GetDeviceQRViewModel", "tap 4");
             run.Do("tap 4");
             run.Wait("输出二维码图片成功", true);
             foreach (var device in run.Store.Devices)

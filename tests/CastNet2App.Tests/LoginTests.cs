@@ -53,10 +53,7 @@ namespace CastNet2App.Tests
             run.Login("admin", "admin888", "==== 管理 ====");
             run.Restart();
             run.Wait("==== 管理 ====");
-            run.Failing = "Logout";
-            run.Do("tap 6");
-            run.Wait("【错误】服务器出错", true);
-            run.Failing = null;
+            run.DoFailing("Logout", "tap 6");
             run.Do("tap 6");
             run.Wait("button 登录");
             Assert.Empty(run.Store.Tokens);

@@ -86,18 +86,11 @@ namespace CastNet2App.Tests
         public void DevicesAreListedByWorkshop()
         {
             using (var failing = Manufacturer())
-            {
-                failing.Failing = "GetDevicesViewModel";
-                failing.Do("tab 1");
-                failing.Wait("【错误】服务器出错", true);
-            }
+                failing.DoFailing("GetDevicesViewModel", "tab 1");
             using var run = Manufacturer();
             run.Do("tab 1");
             run.Wait("[3] tile 压铸机1号\n[4] tile 压铸机2号\n[5] tile 压铸机3号\n[6] tile 添加设备");
-            run.Failing = "GetDevicesViewModel";
-            run.Do("pick 1 1");
-            run.Wait("【错误】服务器出错", true);
-            run.Failing = null;
+            run.DoFailing("GetDevicesViewModel", "pick 1 1");
             run.Do("pick 1 2");
             run.Wait("[3] tile 压铸机2号\n[4] tile 添加设备");
             run.Store.Device("867223027124894").WorkShop = "二车间";
@@ -141,10 +134,7 @@ namespace CastNet2App.Tests
             run.Wait("[1] entry 原始密码");
             run.Do("tap 5");
             run.Wait("[6] cell 退出");
-            run.Failing = "Logout";
-            run.Do("tap 6");
-            run.Wait("【错误】服务器出错", true);
-            run.Failing = null;
+            run.DoFailing("Logout", "tap 6");
             run.Do("tap 6");
             run.Wait("button 登录");
             Assert.Empty(run.Store.Tokens);

@@ -80,6 +80,15 @@ namespace CastNet2App.Tests
             Assert.Fail("waited for \"" + text + "\", screen:\n" + Phone.Screen + "\noutput:\n" + Output);
         }
 
+        /// <summary>Does the command while the server fails the route, and waits for the error it shows.</summary>
+        public void DoFailing(string route, string command)
+        {
+            Failing = route;
+            Do(command);
+            Wait("【错误】服务器出错", true);
+            Failing = null;
+        }
+
         public void Login(string user, string password, string expected, bool inOutput = false)
         {
             Wait("button 登录");
