@@ -63,36 +63,36 @@ namespace CastNet2App.Views.Manufacturer
                 {
                     InnerGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });// 1 row
                 }
-                // Here x is the row and y the column, so children are added as (column, row).
-                int x = 0;
-                int y = 0;
+                // Children are added as (column, row).
+                int row = 0;
+                int column = 0;
 
                 foreach (object item in ItemsSource)
                 {
-                    InnerGrid.Children.Add(AddDeviceItem(item, x, y), y, x);
-                    y++;
+                    InnerGrid.Children.Add(AddDeviceItem(item, row, column), column, row);
+                    column++;
                     //如果添加完第二列，则新增一行
-                    if (y == 2)
+                    if (column == 2)
                     {
-                        x++;
-                        y = 0;
+                        row++;
+                        column = 0;
                     }
                 }
 
 
                 // The "add device" tile is always placed in the next free cell after the items.
                 var addEmptyDevice = new RootDeviceViewItemModel { IsEmptyDevice = true, EquipmentName = "添加设备" };
-                InnerGrid.Children.Add(AddDeviceItem(addEmptyDevice, x, y), y, x);
+                InnerGrid.Children.Add(AddDeviceItem(addEmptyDevice, row, column), column, row);
 
                 DevView.Content = InnerGrid;
             }
         }
-        RootDeviceItemView AddDeviceItem(object item, int x, int y)
+        RootDeviceItemView AddDeviceItem(object item, int row, int column)
         {
             var DeviceItemView = new RootDeviceItemView();
             // The left column gets a wider outer left margin and the right column a wider outer
             // right margin, so the gap between the columns stays at 10.
-            if (y == 0)
+            if (column == 0)
             {
                 DeviceItemView.Margin = new Thickness(10, 10, 5, 10);
             }
