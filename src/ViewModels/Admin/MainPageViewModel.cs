@@ -80,16 +80,16 @@ namespace CastNet2App.ViewModels.Admin
                 var app = (CastNet2App.App)Xamarin.Forms.Application.Current;
                 if (app.g_OsApi != null)
                 {
-                    var bytes2 = bw.Write(bitMatrix).Pixels;
+                    var pixels = bw.Write(bitMatrix).Pixels;
                     // Swaps bytes 0 and 3 of each 4-byte pixel, reordering the channels into the
                     // layout SaveBitmapData receives.
-                    for (int i = 0; i < bytes2.Length; i += 4)
+                    for (int i = 0; i < pixels.Length; i += 4)
                     {
-                        byte temp = bytes2[i];
-                        bytes2[i] = bytes2[i + 3];
-                        bytes2[i + 3] = temp;
+                        byte temp = pixels[i];
+                        pixels[i] = pixels[i + 3];
+                        pixels[i + 3] = temp;
                     }
-                    app.g_OsApi.SaveBitmapData(bytes2, bitMatrix.Width, bitMatrix.Height, device.IMEI, strContent);
+                    app.g_OsApi.SaveBitmapData(pixels, bitMatrix.Width, bitMatrix.Height, device.IMEI, strContent);
                 }
             }
             await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("提示", "输出二维码图片成功", "确定");

@@ -138,9 +138,9 @@ namespace CastNet2App.ViewModels.Admin
         {
             try
             {
-                var dt=await ApiClient.Default.SuperAdministrators_GetDeviceInfoUrlAsync(ModuleIMEI);
-                this.Companies = dt.Companies;
-                this.DeviceInfoUrl = dt.DevInfoUrl;
+                var deviceInfo=await ApiClient.Default.SuperAdministrators_GetDeviceInfoUrlAsync(ModuleIMEI);
+                this.Companies = deviceInfo.Companies;
+                this.DeviceInfoUrl = deviceInfo.DevInfoUrl;
                 this.StepContent = contentStep2;
                 this.Refresh();
             }
@@ -171,14 +171,14 @@ namespace CastNet2App.ViewModels.Admin
         {
             try
             {
-                string dist;
+                string imei;
                 string actcode;
-                CustomScanView.PaseDeviceInfoUrl(ScanIMEI, out dist, out actcode);
-                if(ModuleIMEI!=dist)
+                CustomScanView.PaseDeviceInfoUrl(ScanIMEI, out imei, out actcode);
+                if(ModuleIMEI!=imei)
                 {
                     throw new SwaggerException("两次扫描设备不一致");
                 }
-                this.ScanIMEI = dist;
+                this.ScanIMEI = imei;
                 this.ActiceCode = actcode;
                 this.StepContent = contentStep4;
                 this.Refresh();
