@@ -26,9 +26,7 @@ namespace CastNet2App.Controls
         /// </summary>
         public static ImageSource FromLoacalResource(string name)
         {
-            var source = ImageSource.FromResource("CastNet2App.Resources." + name);
-
-            return source;
+            return ImageSource.FromResource("CastNet2App.Resources." + name);
         }
     }
 

@@ -26,8 +26,7 @@ namespace CastNet2App.ViewModels
             }
             get
             {
-                string r = App.GetProperty<string>("username");
-                return (r == null) ? string.Empty : r;
+                return App.GetProperty<string>("username") ?? string.Empty;
             }
         }
 
@@ -165,7 +164,7 @@ namespace CastNet2App.ViewModels
             IsBusy = true;
             try
             {
-                var tokenResult = await ApiClient.Default.GetLoginTokenAsync(Account, Pwd);
+                await ApiClient.Default.GetLoginTokenAsync(Account, Pwd);
                 await CheckLoginInfoAsync();
                 Pwd = string.Empty;
             }

@@ -83,8 +83,8 @@ namespace CastNet2App.Views
             Match match = Regex.Match(url, @"http://[^\?]*\?imei=(.+)&code=(.+)&");
             if (match.Success)
             {
-                imei = match.Groups[1].Value.ToString();
-                code = match.Groups[2].Value.ToString();
+                imei = match.Groups[1].Value;
+                code = match.Groups[2].Value;
             }
         }
 
