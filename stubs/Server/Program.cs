@@ -50,6 +50,7 @@ public class Program
         });
         User Caller(HttpContext context) => (User)context.Items["user"];
         IResult Refuse(string message) => Results.Json(new { Message = message }, statusCode: 400);
+        List<Shot> CompanyShots(HttpContext context) => store.Shots.Where(s => s.CompanyId == Caller(context).CompanyId).ToList();
 
         api.MapGet("/GetNewVersion", (string os, string ver) =>
             Results.Json(Version.Parse(ver) < Version.Parse(store.MinimumVersion) ? store.UpdateUrl : ""));
@@ -228,7 +229,7 @@ public class Program
 
         api.MapPost("/Statistics/Post_GetStatisticsViewModel", (HttpContext context, Filter filter) =>
         {
-            var shots = store.Shots.Where(s => s.CompanyId == Caller(context).CompanyId).ToList();
+            var shots = CompanyShots(context);
             return new
             {
                 ListDieName = shots.Select(s => s.Die).Distinct().ToList(),
@@ -237,7 +238,7 @@ public class Program
             };
         });
         api.MapPost("/Statistics/Post_GetStatisticsDataViewModel", (HttpContext context, Filter filter) =>
-            Series(store.Shots.Where(s => s.CompanyId == Caller(context).CompanyId).ToList(), filter));
+            Series(CompanyShots(context), filter));
         return app;
     }
 
